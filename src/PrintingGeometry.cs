@@ -410,10 +410,12 @@ namespace Snow
 
         /// <summary>
         /// Approximated as a polyline in unit-circle space moved and scaled by the pushed
-        /// transform. This overload has no isPrinting check.
+        /// transform.
         /// </summary>
         public override void DrawArc(Point3d circle, double r, double startangle, double endangle)
         {
+            if (!isPrinting)
+                return;
             PointF[] pts = null;
 
             Vector2d sv = new Vector2d(Math.Cos(startangle), Math.Sin(startangle));
@@ -486,8 +488,8 @@ namespace Snow
 
         /// <summary>
         /// tu sets the bulge; a positive tu swaps the direction and start point so the arc is
-        /// always built with the same turning sense. The width argument is replaced by the smaller
-        /// scale, minimum 1.
+        /// always built with the same turning sense. The width is scaled by the smaller scale,
+        /// minimum 1, as DrawPolyline scales it.
         /// </summary>
         public override void DrawArc(Point2d sp, Point2d ep, double tu, double wide)
         {
@@ -500,7 +502,7 @@ namespace Snow
                 S = XZ;
             else
                 S = YZ;
-            wide = S;
+            wide *= S;
             if (wide < 1)
                 wide = 1;
 
@@ -569,7 +571,7 @@ namespace Snow
 
 
         /// <summary>
-        /// The width here is ignored, since the four-argument overload replaces it.
+        /// Drawn with a width of 1, which the four-argument overload scales.
         /// </summary>
         public override void DrawArc(Point2d sp, Point2d ep, double tu)
         {

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace Snow
+{
+    /// <summary>
+    /// Geometry 的 OpenGL 绘制部分，各绘制目标重写这些方法。
+    /// </summary>
+    public partial class Geometry
+    {
+        public virtual void SetColor(Color c)
+        {
+            this.SetColor(c.R, c.G, c.B, c.A);
+        }
+
+        public virtual void SetColor(byte r, byte g, byte b, byte a)
+        {
+            LastColor_R = r;
+            LastColor_G = g;
+            LastColor_B = b;
+            LastColor_A = a;
+            Module1.glColor4ub(r, g, b, a);
+        }
+
+        public virtual void SetColor(byte r, byte g, byte b)
+        {
+            LastColor_R = r;
+            LastColor_G = g;
+            LastColor_B = b;
+            LastColor_A = 255;
+            Module1.glColor3ub(r, g, b);
+        }
+
+        public virtual void DrawLine(Point2d sp, Point2d ep)
+        {
+            Module1.glBegin(1);
+            Module1.glVertex2d(sp.X, sp.Y);
+            Module1.glVertex2d(ep.X, ep.Y);
+            Module1.glEnd();
+        }
+
+        public virtual void DrawLine(Point3d sp, Point3d ep)
+        {
+            Module1.glBegin(1);
+            Module1.glVertex3d(sp.X, sp.Y, sp.Z);
+            Module1.glVertex3d(ep.X, ep.Y, ep.Z);
+            Module1.glEnd();
+        }
+
+        /// <summary>
+        /// 带宽度的线：四边形，两端各向两侧偏移宽度的一半
+        /// </summary>
+        public virtual void DrawLine(Point2d sp, Point2d ep, double startW, double endW)
+        {
+            Vector2d l = (ep - sp).Normal().Rotate90();
+            Vector2d s = l * Math.Abs(startW / 2), e = l * Math.Abs(endW / 2);
+            Module1.glBegin(7);
+            foreach (Point2d p in new[] { sp + s, sp - s, ep - e, ep + e })
+            {
+                Module1.glVertex2d(p.X, p.Y);
+            }
+            Module1.glEnd();
+        }
+
+        /// <summary>
+        /// 填充圆：按 ARCPINHUA 分段的多边形
+        /// </summary>
+        public virtual void FillCircle(Point3d pt, double r)
+        {
+            int cy = (int)((2 * Math.PI) / ARCPINHUA);
+            PushMatrix();
+            Translated(pt);
+            Module1.glBegin(9);
+            for (int i = 0; i < cy; i++)
+            {
+                Module1.glVertex2d(r * Module1.cos(i * ARCPINHUA), r * Module1.sin(i * ARCPINHUA));
+            }
+            Module1.glEnd();
+            PopMatrix();
+        }
+
+        /// <summary>
+        /// 凸度圆弧，以线带绘制，从 sp 到 ep；构造方式与 PrintingGeometry 相同
+        /// </summary>
+        public virtual void DrawArc(Point2d sp, Point2d ep, double tu)
+        {
+            Vector2d v = ep - sp;
+            double L = v.Length();
+            if (L <= 1)
+                return;
+            Point2d o = sp;
+            bool back = tu > 0;
+            if (back)
+            {
+                v = v.R();
+                o = ep;
+            }
+            tu = Math.Abs(tu);
+            Vector2d ux = v.Normal(), uy = ux.Rotate90();
+            Vector2d ss = new Vector2d(L / 2, L / 2 * tu);
+            Vector2d st = ss / 2;
+            // 圆心
+            Vector2d stV = (st.Rotate90() / tu).R() + st;
+
+            double u = Math.Atan(tu) * 2;
+            int n1 = Math.Max((int)(u / ARCPINHUA), 1);
+            double R = u / n1;
+            List<Point2d> pts = new List<Point2d>();
+            pts.Add(o);
+            for (int i = 0; i < n1; i++)
+            {
+                u = u - R;
+                Vector2d V = new Vector2d(Math.Cos(u), Math.Sin(u));
+                V = V * (V * stV * 2);
+                pts.Add(o + ux * V.X + uy * V.Y);
+            }
+            if (back)
+                pts.Reverse();
+            Module1.glBegin(3);
+            foreach (Point2d p in pts)
+            {
+                Module1.glVertex2d(p.X, p.Y);
+            }
+            Module1.glEnd();
+        }
+
+        public virtual void DrawArc(Point2d sp, Point2d ep, double tu, double wide)
+        {
+            this.DrawArc(sp, ep, tu);
+        }
+
+        /// <summary>
+        /// 多边形轮廓，闭合线环
+        /// </summary>
+        public virtual void DrawPolygon(Polygon ps, int mod)
+        {
+            if (ps == null || ps.Count < 2)
+                return;
+            Module1.glBegin(2);
+            foreach (Point2d p in ps)
+            {
+                Module1.glVertex2d(p.X, p.Y);
+            }
+            Module1.glEnd();
+        }
+
+        public virtual void DrawPolygonList(PolygonList ps, int mod)
+        {
+            for (int i = 0; i < ps.Count; i++)
+                DrawPolygon(ps[i], mod);
+        }
+
+        /// <summary>
+        /// 单行文字宽度：每个字符一格，宽 H * xscale
+        /// </summary>
+        public static double GetStringWidth(string txt, double H, double xscale)
+        {
+            if (string.IsNullOrEmpty(txt))
+                return 0;
+            return txt.Length * H * xscale;
+        }
+    }
+}

@@ -147,8 +147,8 @@ namespace Snow
 
         }
         /// <summary>
-        /// The points are copied into the argument array, so values the document writes there do
-        /// not come back through the ref parameters.
+        /// The document writes the box into the argument array, and it is copied back into the
+        /// ref parameters.
         /// </summary>
         public void GetBoundingBox(ref Point3d minPoint, ref Point3d maxPoint)
         {
@@ -161,16 +161,16 @@ namespace Snow
             }
             ts = new Type[3];
             ts[0] = typeof(Entity);
-            ts[1] = typeof(Point3d);
-            ts[2] = typeof(Point3d);
+            ts[1] = typeof(Point3d).MakeByRefType();
+            ts[2] = typeof(Point3d).MakeByRefType();
             method = this.doc.GetType().GetMethod("GetBoundingBox", ts);
             pars = new object[3];
             pars[0] = this;
             pars[1] = minPoint;
             pars[2] = maxPoint;
             method.Invoke(this.doc, pars);
-
-
+            minPoint = (Point3d)pars[1];
+            maxPoint = (Point3d)pars[2];
         }
         #endregion
         #region virtual

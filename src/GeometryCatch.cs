@@ -548,14 +548,18 @@ namespace Snow
             base.PopMatrix();
 
             {
-                // This point is stored whenever no endpoint or centre was hit, whatever the cursor
-                // distance.
+                // The nearest point is taken only when the cursor lies within the same ±10 ring
+                // around the radius that DrawCircle uses.
                 var pt1 = mousePt - circle;
-                var v = pt1.Normal() * r;
+                var L = (mousePt.To2d() - circle.To2d()).Length();
+                if (L < r + 10 && L > r - 10)
+                {
+                    var v = pt1.Normal() * r;
 
-                Point3d pt9 = circle + v;
-                catchPoint = new Plot.LatelyPoint(pt9);
-                ok = true;
+                    Point3d pt9 = circle + v;
+                    catchPoint = new Plot.LatelyPoint(pt9);
+                    ok = true;
+                }
                 return;
             }
         }

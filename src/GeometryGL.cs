@@ -81,14 +81,31 @@ namespace Snow
         }
 
         /// <summary>
-        /// 凸度圆弧，以线带绘制，从 sp 到 ep；构造方式与 PrintingGeometry 相同
+        /// 凸度圆弧，以线带绘制，从 sp 到 ep
         /// </summary>
         public virtual void DrawArc(Point2d sp, Point2d ep, double tu)
+        {
+            List<Point2d> pts = BulgePoints(sp, ep, tu);
+            if (pts == null)
+                return;
+            Module1.glBegin(3);
+            foreach (Point2d p in pts)
+            {
+                Module1.glVertex2d(p.X, p.Y);
+            }
+            Module1.glEnd();
+        }
+
+        /// <summary>
+        /// The points of the bulge arc from sp to ep, built the way PrintingGeometry builds it;
+        /// null for a chord of 1 or less.
+        /// </summary>
+        internal static List<Point2d> BulgePoints(Point2d sp, Point2d ep, double tu)
         {
             Vector2d v = ep - sp;
             double L = v.Length();
             if (L <= 1)
-                return;
+                return null;
             Point2d o = sp;
             bool back = tu > 0;
             if (back)
@@ -117,12 +134,7 @@ namespace Snow
             }
             if (back)
                 pts.Reverse();
-            Module1.glBegin(3);
-            foreach (Point2d p in pts)
-            {
-                Module1.glVertex2d(p.X, p.Y);
-            }
-            Module1.glEnd();
+            return pts;
         }
 
         public virtual void DrawArc(Point2d sp, Point2d ep, double tu, double wide)
@@ -149,6 +161,19 @@ namespace Snow
         {
             for (int i = 0; i < ps.Count; i++)
                 DrawPolygon(ps[i], mod);
+        }
+
+        /// <summary>
+        /// Like gluUnProject: the world point under the window point (mx, my), y up, at the window
+        /// depth of ori, with the viewport from IconView.tempData.
+        /// </summary>
+        public static unsafe double[] getMousePt(double mx, double my, Point3d ori, Snow.Utility.Matrix4d view, Snow.Utility.Matrix4d project)
+        {
+            int* vp = IconView.tempData.content->data.copyMem.viewport;
+            Matrax3d m = project.ToMatrax() * view.ToMatrax();
+            Point3d n = new Point3d((mx - vp[0]) / vp[2] * 2 - 1, (my - vp[1]) / vp[3] * 2 - 1, (m * ori).Z);
+            Point3d p = m.Inverse() * n;
+            return new double[] { p.X, p.Y, p.Z };
         }
 
         /// <summary>

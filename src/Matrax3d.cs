@@ -7,9 +7,9 @@ namespace Snow
     /// </summary>
     public class Matrax3d
     {
-        private readonly double[] m;
+        internal readonly double[] m;
 
-        private Matrax3d(double[] values)
+        internal Matrax3d(double[] values)
         {
             m = values;
         }

@@ -32,6 +32,20 @@ namespace Snow
         }
 
         /// <summary>
+        /// Draws the entity into a GeometryRegion and hands back its box.
+        /// </summary>
+        public void GetBoundingBox(Entity e, ref Point3d min, ref Point3d max)
+        {
+            GeometryRegion r = new GeometryRegion();
+            e.Draw(r);
+            if (r.HasPoints)
+            {
+                min = new Point3d(r.X1, r.Y1, r.Z1);
+                max = new Point3d(r.X2, r.Y2, r.Z2);
+            }
+        }
+
+        /// <summary>
         /// The layer names in use, DefaultLayer first, once each.
         /// </summary>
         public void GetListAll(List<string> ls)

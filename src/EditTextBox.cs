@@ -128,17 +128,17 @@ namespace Snow
         }
 
         /// <summary>
-        /// Inserts txt at the caret, replacing any selection first. The caret then advances by one
-        /// position however long txt is.
+        /// Inserts txt at the caret, replacing any selection first. The caret then moves past all of
+        /// txt.
         /// </summary>
         public void SetText(string txt)
         {
-            // When the text is empty, txt replaces it and the caret is placed at 1.
+            // When the text is empty, txt replaces it and the caret is placed after it.
             if (String.IsNullOrEmpty(Text))
             {
                 Text = txt;
                 SelectionLength = 0;
-                SelectionStart = 1;
+                SelectionStart = txt.Length;
                 return;
             }
             if (SelectionLength > 0)
@@ -146,7 +146,7 @@ namespace Snow
                 DeleteText();
             }
             int a = SelectionStart;
-            SelectionStart++;
+            SelectionStart += txt.Length;
             Text = Text.Insert(a, txt);
         }
         public void SelectionAll()
@@ -236,9 +236,10 @@ namespace Snow
             }
             if (key == (int)Keys.Right)
             {
-                // Moving right collapses the selection and places the caret one past its end.
+                // Moving right collapses the selection and places the caret one past its end, but
+                // not past the end of the text.
                 if (SelectionLength < Text.Length)
-                    SelectionStart += SelectionLength + 1;
+                    SelectionStart = Math.Min(SelectionStart + SelectionLength + 1, Text.Length);
                 SelectionLength = 0;
                 return true;
             }

@@ -319,17 +319,27 @@ namespace Snow
         }
 
         /// <summary>
-        /// The text's box: as wide as its widest line, its lines stacked as ExplodeGeometry stacks
-        /// them, placed by the alignment and turned by A about pt. Its four sides go through
+        /// The unrotated box of text lines about their anchor: as wide as the widest line, the
+        /// lines H high and stacked H * 1.2 apart as ExplodeGeometry.DrawMString stacks them,
+        /// placed by the alignment as DbText.MidPoint and ExplodeGeometry read it.
+        /// </summary>
+        internal static void TextBox(string[] lines, double H, double Xz, int alignment, out double x0, out double y0, out double w, out double h)
+        {
+            w = lines.Max(s => GetStringWidth(s, H, Xz));
+            h = lines.Length * H + (lines.Length - 1) * H * 0.2;
+            int cm = alignment & 3, r = alignment >> 2;
+            x0 = cm == 0 ? 0 : (cm == 1 ? -w / 2 : -w);
+            y0 = r == 0 ? 0 : (r == 1 ? -h / 2 : -h);
+        }
+
+        /// <summary>
+        /// The text's box (TextBox) turned by A about pt. Its four sides go through
         /// DrawLine(x1, y1, x2, y2); a hit when the pick box's centre lies inside it.
         /// </summary>
         void DrawTextBox(string[] lines, Point3d pt, double H, double A, double Xz, int alignment)
         {
-            double w = lines.Max(s => GetStringWidth(s, H, Xz));
-            double h = lines.Length * H + (lines.Length - 1) * H * 0.2;
-            int cm = alignment & 3, r = alignment >> 2;
-            double x0 = cm == 0 ? 0 : (cm == 1 ? -w / 2 : -w);
-            double y0 = r == 0 ? 0 : (r == 1 ? -h / 2 : -h);
+            double x0, y0, w, h;
+            TextBox(lines, H, Xz, alignment, out x0, out y0, out w, out h);
             Vector2d ux = new Vector2d(Math.Cos(A), Math.Sin(A)), uy = ux.Rotate90();
             Point2d o = pt.To2d();
             Point2d[] c = { o + ux * x0 + uy * y0, o + ux * (x0 + w) + uy * y0, o + ux * (x0 + w) + uy * (y0 + h), o + ux * x0 + uy * (y0 + h) };

@@ -12,7 +12,7 @@ public unsafe class PickTests
     static readonly Matrax3d Ortho = Matrax3d.CreateTranslated(new Vector3d(-1, -1, 0)) * Matrax3d.CreateScaled(0.01, 0.01, 1);
 
     /// <summary>Fills IconView.tempData as the view would: a 200 x 200 top view, one unit a pixel.</summary>
-    static void View(double x, double y)
+    internal static void View(double x, double y)
     {
         if (IconView.tempData.content == null)
             IconView.tempData.content = (ViewBlock*)Marshal.AllocHGlobal(sizeof(ViewBlock));

@@ -53,14 +53,23 @@ namespace Snow
         /// </summary>
         public virtual void DrawLine(Point2d sp, Point2d ep, double startW, double endW)
         {
-            Vector2d l = (ep - sp).Normal().Rotate90();
-            Vector2d s = l * Math.Abs(startW / 2), e = l * Math.Abs(endW / 2);
             Module1.glBegin(7);
-            foreach (Point2d p in new[] { sp + s, sp - s, ep - e, ep + e })
+            foreach (Point2d p in WideLine(sp, ep, startW, endW))
             {
                 Module1.glVertex2d(p.X, p.Y);
             }
             Module1.glEnd();
+        }
+
+        /// <summary>
+        /// The corners of a wide segment, half of each width to either side, in the order
+        /// PrintingGeometry fills them.
+        /// </summary>
+        internal static Point2d[] WideLine(Point2d sp, Point2d ep, double startW, double endW)
+        {
+            Vector2d l = (ep - sp).Normal().Rotate90();
+            Vector2d s = l * Math.Abs(startW / 2), e = l * Math.Abs(endW / 2);
+            return new[] { sp + s, sp - s, ep - e, ep + e };
         }
 
         /// <summary>

@@ -47,7 +47,8 @@ namespace Snow
 
         /// <summary>
         /// Takes the view from IconView.tempData, with a box of PickSize pixels either side of the
-        /// mouse; without view state the box stays empty.
+        /// mouse; without view state it keeps identity matrices, a zero viewport and the box at
+        /// the origin.
         /// </summary>
         public GeometryPick()
             : base(null)
@@ -217,9 +218,7 @@ namespace Snow
         #region 图元
         public override void DrawLine(Point2d sp, Point2d ep, double startW, double endW)
         {
-            Vector2d l = (ep - sp).Normal().Rotate90();
-            Vector2d s = l * Math.Abs(startW / 2), e = l * Math.Abs(endW / 2);
-            TestPolyline(To3d(new[] { sp + s, sp - s, ep - e, ep + e }), true);
+            TestPolyline(To3d(WideLine(sp, ep, startW, endW)), true);
         }
 
         public override void DrawLine(Point2d sp, Point2d ep)

@@ -196,9 +196,9 @@ namespace Snow
         {
             get
             {
-                // Shown in whole degrees, truncated toward zero; for example 0.5 rad is 28.6°,
-                // shown as 28. Writing the value back loses the fraction.
-                int r = (int)(this.oblique / Math.PI * 180);
+                // Shown in whole degrees, rounded to the nearest; for example 0.5 rad is 28.6°,
+                // shown as 29. Writing the value back loses the fraction.
+                int r = (int)Math.Round(this.oblique / Math.PI * 180);
                 return r;
             }
             set

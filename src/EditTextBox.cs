@@ -238,8 +238,7 @@ namespace Snow
             {
                 // Moving right collapses the selection and places the caret one past its end, but
                 // not past the end of the text.
-                if (SelectionLength < Text.Length)
-                    SelectionStart = Math.Min(SelectionStart + SelectionLength + 1, Text.Length);
+                SelectionStart = Math.Min(SelectionStart + SelectionLength + 1, Text.Length);
                 SelectionLength = 0;
                 return true;
             }

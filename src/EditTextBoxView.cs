@@ -24,7 +24,7 @@ namespace Snow
             string before = Text.Substring(0, Math.Min(SelectionStart, Text.Length));
             int line = before.Split('\n').Length - 1;
             int col = before.Length - before.LastIndexOf('\n') - 1;
-            double x = x0 + col * H * geometry.xscale, top = y0 + Box_H - line * H * 1.2;
+            double x = LineX(lines[line]) + col * H * geometry.xscale, top = y0 + Box_H - line * H * 1.2;
             Vector2d ux = new Vector2d(Math.Cos(geometry.text_a), Math.Sin(geometry.text_a)), uy = ux.Rotate90();
             Point2d o = geometry.point.To2d() + ux * x;
             g.DrawLine(o + uy * (top - H), o + uy * top);
@@ -32,8 +32,8 @@ namespace Snow
 
         /// <summary>
         /// The caret index in Text nearest to pt, taken into the frame Find uses: the line from the
-        /// y offset below the top of the box, the column from the x offset in cells of
-        /// height * xscale, clamped to the line's ends.
+        /// y offset below the top of the box, the column from the x offset from the line's start
+        /// in cells of height * xscale, clamped to the line's ends.
         /// </summary>
         public int GetID(Point3d pt)
         {
@@ -43,12 +43,23 @@ namespace Snow
             double H = geometry.height;
             int line = (int)Math.Floor((PT.Y + Box_H - pt.Y) / (H * 1.2));
             line = Math.Max(0, Math.Min(lines.Length - 1, line));
-            int col = (int)Math.Round((pt.X - PT.X) / (H * geometry.xscale));
+            int col = (int)Math.Round((pt.X - geometry.point.X - LineX(lines[line])) / (H * geometry.xscale));
             col = Math.Max(0, Math.Min(lines[line].Length, col));
             int id = col;
             for (int i = 0; i < line; i++)
                 id += lines[i].Length + 1;
             return id;
+        }
+
+        /// <summary>
+        /// The x offset of a line's start from geometry.point: each line is aligned on its own by
+        /// alignment &amp; 3, as ExplodeGeometry.DrawMString lays it out.
+        /// </summary>
+        double LineX(string line)
+        {
+            double x, y, w, h;
+            GeometryPick.TextBox(new[] { line }, geometry.height, geometry.xscale, geometry.alignment & 3, out x, out y, out w, out h);
+            return x;
         }
     }
 }

@@ -565,7 +565,7 @@ namespace Snow
             // vertices here are unit vectors.
             uvec = new Vector2d(Module1.cos(startangle), Module1.sin(startangle));
             vvec = new Vector2d(Module1.cos(endangle), Module1.sin(endangle));
-            totang = Module1.acos(uvec * vvec);//两向量的夹角
+            totang = Module1.acos(Math.Max(-1, Math.Min(1, uvec * vvec)));//两向量的夹角
             // acos only gives 0..π, so a clockwise cross product turns the sweep into 2π minus it;
             // the arc always runs counter-clockwise from start to end.
             if (totang < Math.PI)//夹角只在0到180度之间，需按方向取另一侧的角度

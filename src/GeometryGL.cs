@@ -146,9 +146,24 @@ namespace Snow
             return pts;
         }
 
+        /// <summary>
+        /// 带宽度的凸度圆弧：先画中心线，宽度大于 1 时再以四边形带画出两侧各偏移宽度一半的圆弧带，同 DrawPolyline
+        /// </summary>
         public virtual void DrawArc(Point2d sp, Point2d ep, double tu, double wide)
         {
             this.DrawArc(sp, ep, tu);
+            List<Point2d> pts = BulgePoints(sp, ep, tu);
+            Arc2d arc = Arc2d.CreatorArc(sp, ep, tu);
+            if (pts == null || arc == null || wide <= 1)
+                return;
+            Module1.glBegin(8);
+            foreach (Point2d p in pts)
+            {
+                Vector2d r = (p - arc.Centre).Normal() * (wide / 2);
+                Module1.glVertex2d(p.X + r.X, p.Y + r.Y);
+                Module1.glVertex2d(p.X - r.X, p.Y - r.Y);
+            }
+            Module1.glEnd();
         }
 
         /// <summary>

@@ -231,6 +231,13 @@ namespace Snow
             TestPolyline(new[] { sp, ep }, false);
         }
 
+        /// <summary>
+        /// A side of a text box: DrawTextBox tests the whole box, so a side alone tests nothing.
+        /// </summary>
+        public override void DrawLine(double x1, double y1, double x2, double y2)
+        {
+        }
+
         public override void DrawPolyline(IList<Point2d> ps, double wide, bool close)
         {
             this.DrawPolyline(ps, close);
@@ -296,6 +303,11 @@ namespace Snow
             TestPolyline(ps, false);
         }
 
+        public override void DrawArc(Point2d sp, Point2d ep, double tu, double wide)
+        {
+            this.DrawArc(sp, ep, tu);
+        }
+
         public override void DrawArc(Point2d sp, Point2d ep, double tu)
         {
             List<Point2d> ps = BulgePoints(sp, ep, tu);
@@ -332,8 +344,10 @@ namespace Snow
         }
 
         /// <summary>
-        /// The text's box (TextBox) turned by A about pt. Its four sides go through
-        /// DrawLine(x1, y1, x2, y2); a hit when the pick box's centre lies inside it.
+        /// The text's box (TextBox) turned by A about pt, at its Z. Its four sides go through
+        /// DrawLine(x1, y1, x2, y2) for the targets that collect them; the pick test is made on
+        /// the whole box as one closed outline, and a crossing pick also hits when the pick box's
+        /// centre lies inside it.
         /// </summary>
         void DrawTextBox(string[] lines, Point3d pt, double H, double A, double Xz, int alignment)
         {
@@ -342,14 +356,19 @@ namespace Snow
             Vector2d ux = new Vector2d(Math.Cos(A), Math.Sin(A)), uy = ux.Rotate90();
             Point2d o = pt.To2d();
             Point2d[] c = { o + ux * x0 + uy * y0, o + ux * (x0 + w) + uy * y0, o + ux * (x0 + w) + uy * (y0 + h), o + ux * x0 + uy * (y0 + h) };
+            PushMatrix();
+            Translated(new Point3d(0, 0, pt.Z));
             for (int i = 0; i < 4; i++)
             {
                 this.DrawLine(c[i].X, c[i].Y, c[(i + 1) % 4].X, c[(i + 1) % 4].Y);
             }
+            PopMatrix();
+            Point3d[] c3 = c.Select(p => new Point3d(p.X, p.Y, pt.Z)).ToArray();
+            TestPolyline(c3, true);
             if (isL)
                 return;
             System.Drawing.Point m = getMousePT();
-            System.Drawing.Point[] px = c.Select(p => FormPoint(p.To3d())).ToArray();
+            System.Drawing.Point[] px = c3.Select(FormPoint).ToArray();
             int pos = 0, neg = 0;
             for (int i = 0; i < 4; i++)
             {

@@ -147,7 +147,7 @@ namespace Snow
             Vector2d eu = new Vector2d(Module1.cos(endangle), Module1.sin(endangle));
 
             //圆弧角度
-            tu = Module1.acos(su * eu);
+            tu = Module1.acos(Math.Max(-1, Math.Min(1, su * eu)));
             // acos gives only 0..π; when the cross product is zero or negative the arc is taken as
             // the reflex angle 2π − tu.
             if (tu < 3.1415926535897931d && (su % eu) <= 0)
@@ -265,6 +265,8 @@ namespace Snow
 
                                 this.SetVal(pt3);
                             }
+                            // 弦的另一端
+                            SetVal(new Point3d(d, 0, 0));
                         }
                     }
                 }

@@ -76,11 +76,11 @@ namespace Snow
     }
 
     /// <summary>
-    /// 圆弧：从起始角逆时针到终止角，0 到 2π 为整圆
+    /// 圆弧：从起始角逆时针到终止角，起止角相同或相差 2π 为整圆
     /// </summary>
     public class Arc2d : Linear2d
     {
-        private Point2d Centre;
+        internal Point2d Centre;
         private double StartAngle, EndAngle, Radius;
 
         public Arc2d(Point2d centre, double startAngle, double endAngle, double r)
@@ -100,8 +100,9 @@ namespace Snow
         bool OnArc(Point2d p)
         {
             double sweep = EndAngle - StartAngle;
-            if (sweep >= 2 * Math.PI) return true;
-            return Turn((p - Centre).Angle() - StartAngle) <= Turn(sweep) + 1e-9;
+            if (sweep >= 2 * Math.PI || Turn(sweep) == 0) return true;
+            double t = Turn((p - Centre).Angle() - StartAngle);
+            return t <= Turn(sweep) + 1e-9 || t >= 2 * Math.PI - 1e-9;
         }
 
         public override Point2d[] IntersectPoint(Line2d line)

@@ -537,14 +537,13 @@ namespace Snow
 
             stV = bjxl.R() + st;
 
-            // The arc spans twice the angle atan(tu); with fewer than 2 segments nothing is drawn.
+            // The arc spans twice the angle atan(tu), in at least one segment: the chord.
             double u = Math.Atan(tu) * 2;
-            int n1 = (int)(u / ARCPINHUA);
+            int n1 = Math.Max((int)(u / ARCPINHUA), 1);
             double R = u / n1;
 
             Point2d oPt;
             Vector2d V;
-            if (n1 > 1)
             {
                 pts = new PointF[n1 + 1];
 

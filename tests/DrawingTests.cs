@@ -46,6 +46,16 @@ public class DrawingTests
         Assert.Equal(100, ps.Last().X, 9); Assert.Equal(0, ps.Last().Y, 9);
         Assert.Equal(-50, ps.Min(p => p.Y), 0);
         Assert.All(ps, p => Assert.Equal(50, (p - new Point2d(50, 0)).Length(), 6));
+
+        Module1.Calls.Clear();
+        g.DrawPolyline(new[] { new PolyPoint { X = 0, Y = 0 }, new PolyPoint { X = 100, Y = 0, C = 1 }, new PolyPoint { X = 100, Y = 100 }, new PolyPoint { X = 0, Y = 100 } }, 10, false);
+        Module1.Calls.RemoveRange(0, Module1.Calls.IndexOf("glBegin(8)"));
+        var band = Vertices().Take(Module1.Calls.IndexOf("glEnd()") - 1).Select(p => (p - new Point2d(100, 50)).Length()).ToList();
+        Assert.Equal(new[] { 45.0, 55 }, new[] { band.Min(), band.Max() }.Select(d => Math.Round(d, 6)));
+
+        Module1.Calls.Clear();
+        g.DrawArc(new Point3d(0, 0, 0), 10, 0.08, 0.08 + Math.PI);
+        Assert.Equal(181, Vertices().Count);
     }
 
     static Bitmap Page(Action<PrintingGeometry> draw)
@@ -85,6 +95,7 @@ public class DrawingTests
         int thin = Dark(Page(p => p.DrawPolyline(pts, 1, false)));
         int wide = Dark(Page(p => p.DrawPolyline(pts, 6, false)));
         Assert.True(wide > thin * 3, thin + " " + wide);
+        Assert.True(Dark(Page(p => p.DrawPolyline(new[] { new PolyPoint { X = 10, Y = 50, C = 0.05 }, new PolyPoint { X = 90, Y = 50 } }, 1, false))) > 0);
     }
 
     [Fact]
@@ -113,5 +124,13 @@ public class DrawingTests
         new DbLine(new Point3d(50, 1, 0), new Point3d(60, 5, 0)).Draw(ig);
         Assert.Equal(new[] { 5.0, 17, 23, 40 }, ig.PointS.Select(p => Math.Round(p.X, 9)));
         Assert.All(ig.PointS, p => Assert.Equal(0, p.Y, 9));
+
+        ig = new IntersectGeometry(null, new Line2d(new Point2d(0, 5), new Vector2d(1, 0)));
+        new DbArc(new Point3d(0, 0, 0), 10, Math.PI / 6, Math.PI / 2).Draw(ig);
+        Assert.Equal(8.66, Assert.Single(ig.PointS).X, 2);
+        ig = new IntersectGeometry(null, new Line2d(new Point2d(0, 0), new Vector2d(1, 0)));
+        ig.DrawPolyline(new[] { new PolyPoint { X = 0, Y = 0, C = 0.5 }, new PolyPoint { X = 10, Y = 5 } }, 0, false);
+        ig.DrawArc(new Point3d(20, 0, 0), 2, 1, 1);
+        Assert.Equal(new[] { 0, 6.25, 18, 22 }, ig.PointS.Select(p => Math.Round(p.X, 9)).OrderBy(x => x));
     }
 }

@@ -33,6 +33,10 @@ public class EditTextBoxTests
     {
         var text = new DbText(new Point3d(50, 50, 0), "abcd", 10, 0, 0, 1);
         var box = Open(text, 60, 55);
+        Send(box, 0x0100, (int)Keys.Right);
+        Type(box, "!");
+        Assert.Equal("abcd!", box.Text);
+        Send(box, 0x0102, (int)Keys.Back);
         Assert.True(box.Find(new Point3d(85, 58, 0)));
         Assert.False(box.Find(new Point3d(95, 55, 0)));
 
@@ -70,5 +74,13 @@ public class EditTextBoxTests
         box.LMouseDown(new Point3d(61, 55, 0));
         Assert.True(Send(box, 0x0102, (int)Keys.Enter));
         Assert.Equal("ab\nc\nd", box.Text);
+
+        box = Open(new DbMText(new Point3d(100, 100, 0), "abcd\nab", 10, 1, 0, 1), 100, 115);
+        box.LMouseDown(new Point3d(100, 105, 0));
+        Module1.Calls.Clear();
+        box.Draw(new Geometry(null));
+        Assert.StartsWith("glVertex2d(100,", Module1.Calls[Module1.Calls.Count - 2]);
+        Type(box, "X");
+        Assert.Equal("abcd\naXb", box.Text);
     }
 }

@@ -19,7 +19,9 @@ public class EntityTests
         t.Height = 3; t.XScale = 0.5; t.angle = 90;
         Assert.Equal(3, t.Height); Assert.Equal(0.5, t.XScale); Assert.Equal(Math.PI / 2, t.Angle, 12);
         t.Angle = 0.5;
-        Assert.Equal(28, t.angle);
+        Assert.Equal(29, t.angle);
+        t.angle = 13;
+        Assert.Equal(13, t.angle);
         t.LayerString = "0";
         Assert.Equal("", t.Layer);
         t.LayerString = " walls ";

@@ -71,7 +71,7 @@ public unsafe class PickTests
         Near(150, 170, Assert.IsType<LatelyPoint>(Snap(150, 172, g => g.DrawArc(new Point3d(150, 150, 0), 20, 0, Math.PI))));
     }
 
-    static List<object> Names(bool window, Point a, Point b, params DbLine[] lines)
+    static List<object> Names(bool window, Point a, Point b, params Entity[] lines)
     {
         var g = new GeometryName(null, Ortho, Matrax3d.Matrax, 200, 200, window, a, b);
         foreach (var l in lines)
@@ -92,6 +92,10 @@ public unsafe class PickTests
         Assert.Equal(new object[] { a }, Names(false, new Point(47, 147), new Point(53, 153), a, b, c));
         Assert.Equal(new object[] { b }, Names(true, new Point(10, 10), new Point(190, 110), a, b, c));
         Assert.Equal(new object[] { b, c }, Names(false, new Point(190, 110), new Point(10, 10), a, b, c));
+
+        var t = new DbMText(new Point3d(50, 50, 0), "ab\ncd", 10, 0, 0, 1);
+        Assert.Empty(Names(true, new Point(40, 140), new Point(90, 160), t));
+        Assert.Equal(new object[] { t }, Names(false, new Point(90, 160), new Point(40, 140), t));
     }
 
     [Fact]
@@ -125,6 +129,13 @@ public unsafe class PickTests
         new DbText(new Point3d(0, 0, 0), "ab", 2, 1, 0, 1).Draw(r);
         Assert.Equal(new[] { -2.0, 0, 2, 2 }, new[] { r.X1, r.Y1, r.X2, r.Y2 }, new Tolerance());
 
+        r = new GeometryRegion();
+        r.DrawArc(new Point3d(0, 0, 0), 10, 0.08, 0.08);
+        r.DrawArc(new Point2d(-30, 0), new Point2d(-20, 0), 0.5);
+        r.DrawArc(new Point2d(20, 0), new Point2d(30, 0), -0.5);
+        Assert.Equal(new[] { -30.0, 30 }, new[] { r.X1, r.X2 }, new Tolerance());
+        Assert.Equal(-10, r.Y1, 3); Assert.Equal(10, r.Y2, 3);
+
         var doc = new SnowDraw();
         var line = new DbLine(new Point3d(1, 2, 0), new Point3d(10, 5, 0));
         doc.Add(line);
@@ -132,6 +143,11 @@ public unsafe class PickTests
         line.GetBoundingBox(ref min, ref max);
         Assert.Equal(new Point3d(1, 2, 0), min);
         Assert.Equal(new Point3d(10, 5, 0), max);
+        var text = new DbText(new Point3d(0, 0, 5), "ab", 2, 0, 0, 1);
+        doc.Add(text);
+        text.GetBoundingBox(ref min, ref max);
+        Assert.Equal(new Point3d(0, 0, 5), min);
+        Assert.Equal(new Point3d(4, 2, 5), max);
     }
 
     class Tolerance : IEqualityComparer<double>

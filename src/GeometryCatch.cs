@@ -548,15 +548,17 @@ namespace Snow
             base.PopMatrix();
 
             {
-                // The nearest point is taken only when the cursor lies within the same ±10 ring
-                // around the radius that DrawCircle uses.
-                var pt1 = mousePt - circle;
-                var L = (mousePt.To2d() - circle.To2d()).Length();
+                // As in DrawCircle, the centre is taken through worldMatrax and the cursor is
+                // measured from it in X and Y only; within the same ±10 ring around the radius the
+                // nearest point lies on the circle at the centre's Z.
+                var pt0 = worldMatrax * circle;
+                var pt1 = mousePt.To2d() - pt0.To2d();
+                var L = pt1.Length();
                 if (L < r + 10 && L > r - 10)
                 {
                     var v = pt1.Normal() * r;
 
-                    Point3d pt9 = circle + v;
+                    Point3d pt9 = new Point3d(pt0.X + v.X, pt0.Y + v.Y, pt0.Z);
                     catchPoint = new Plot.LatelyPoint(pt9);
                     ok = true;
                 }

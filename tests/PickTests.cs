@@ -69,6 +69,16 @@ public unsafe class PickTests
         Assert.Null(Snap(50, 100, g => { Line.Draw(g); g.DrawArc(new Point3d(150, 150, 0), 20, 0, Math.PI); }));
         Near(100, 0, Snap(99, 1, g => { new DbArc(new Point3d(150, 150, 0), 20, 0, Math.PI).Draw(g); Line.Draw(g); }));
         Near(150, 170, Assert.IsType<LatelyPoint>(Snap(150, 172, g => g.DrawArc(new Point3d(150, 150, 0), 20, 0, Math.PI))));
+        Near(120, 170, Assert.IsType<LatelyPoint>(Snap(120, 172, g =>
+        {
+            g.PushMatrix();
+            g.Translated(new Point3d(100, 0, 0));
+            new DbArc(new Point3d(20, 150, 0), 20, 0, Math.PI).Draw(g);
+            g.PopMatrix();
+        })));
+        var raised = Assert.IsType<LatelyPoint>(Snap(150, 172, g => new DbArc(new Point3d(150, 150, 5), 20, 0, Math.PI).Draw(g)));
+        Near(150, 170, raised);
+        Assert.Equal(5, raised.getPoint().Z, 6);
     }
 
     static List<object> Names(bool window, Point a, Point b, params Entity[] lines)

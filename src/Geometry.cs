@@ -1014,7 +1014,9 @@ namespace Snow
             Module1.glPushMatrix();
             Module1.glTranslated(sp.X, sp.Y, sp.Z);
             Module1.glRotated(-angle, vec2.X, vec2.Y, vec2.Z);
-            Module1.gluCylinder(Module1.gluNewQuadric(), sr, er, length, Slides, 1);
+            var quadric = Module1.gluNewQuadric();
+            Module1.gluCylinder(quadric, sr, er, length, Slides, 1);
+            Module1.gluDeleteQuadric(quadric);
             Module1.glPopMatrix();
         }
 
@@ -1408,6 +1410,7 @@ namespace Snow
             {
                 Module1.glColor4ub(c.R, c.G, c.B, c.A);
                 Module1.glDisable(2929);
+                Module1.glEnable(3042);
             }
         }
 
@@ -1416,6 +1419,7 @@ namespace Snow
             if (g.GetType() == typeof(Geometry))
             {
                 Module1.glDisable(3042);
+                Module1.glEnable(2929);
             }
         }
         public static void DrawLineString(Geometry g, String txt, Point2d sp, Point2d ep, double H, bool isfan, double yoff, double Xz)

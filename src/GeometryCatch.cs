@@ -414,7 +414,6 @@ namespace Snow
                         name = "圆心"
                     };
                     ok = true;
-                    base.PopMatrix();
                     return;
                 }
             }
@@ -679,7 +678,7 @@ namespace Snow
                     center3 = worldMatrax * center3;
                     var v = mousePt.To2d() - center3.To2d();
                     var L = v.Length();
-                    if (L > radius + 10 && L < radius - 10)
+                    if (L > radius + 10 || L < radius - 10)
                     {
                         PopMatrix();
                         return;
@@ -759,7 +758,7 @@ namespace Snow
                 return;
             }
 
-            if (ps.Count < 2)
+            if (ps.Count < 1)
             {
                 return;
             }

@@ -64,13 +64,14 @@ namespace Snow
             }
         }
         /// <summary>
-        /// Counts the bytes from Position up to the next zero byte. The zero itself is not counted.
+        /// Counts the bytes from Position up to the next zero byte, or up to Length if there is
+        /// none. The zero itself is not counted.
         /// </summary>
         protected int Find0()
         {
             int r = 0, x;
             x = this._position;
-            while (true)
+            while (x < this._length)
             {
                 byte c = this._buffer[x++];
                 if (c == (byte)0) break;
@@ -289,8 +290,14 @@ namespace Snow
             FileStream stream = null;
             // FileMode.Create overwrites any existing file.
             stream = new FileStream(path, FileMode.Create);
-            stream.Write(this._buffer, 0, this._length);
-            stream.Close();
+            try
+            {
+                stream.Write(this._buffer, 0, this._length);
+            }
+            finally
+            {
+                stream.Close();
+            }
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Snow
         /// <summary>
         /// Shifts the polyline sideways by wide along each segment's rotated normal, joining
         /// adjacent offset segments at their line intersection. Points closer than 1 unit on both
-        /// axes to the previous point are skipped. Returns null for fewer than 2 usable points.
+        /// axes to the last kept point are skipped. Returns null for fewer than 2 usable points.
         /// </summary>
         public static Point2d[] OffsetPolyline(IList<Point2d> ps, double wide, double wc)
         {
@@ -25,12 +25,12 @@ namespace Snow
             Point2d p = ps[0];
             Ls.Add(p);
 
-            // Trailing near-duplicate points are trimmed first. If every point coincides with the
-            // first, there is no direction to offset along.
+            // Trailing near-duplicates of the last point are trimmed first, down to the first of
+            // them. If every point coincides with the last, there is no direction to offset along.
             i = ps.Count - 1;
             while (i > 0)
             {
-                if (Module1.fabs(ps[i].X - ps[i - 1].X) < 1 && Module1.fabs(ps[i].Y - ps[i - 1].Y) < 1)
+                if (Module1.fabs(ps[ps.Count - 1].X - ps[i - 1].X) < 1 && Module1.fabs(ps[ps.Count - 1].Y - ps[i - 1].Y) < 1)
                 {
                     i--;
                     continue;
@@ -41,7 +41,7 @@ namespace Snow
             for (int I = 1; I <= i; I++)
             {
                 pb = ps[I];
-                if (Module1.fabs(ps[I].X - ps[I - 1].X) < 1 && Module1.fabs(ps[I].Y - ps[I - 1].Y) < 1)
+                if (Module1.fabs(ps[I].X - p1.X) < 1 && Module1.fabs(ps[I].Y - p1.Y) < 1)
                 {
                     continue;
                 }

@@ -51,7 +51,8 @@ namespace Snow
         public static void glEnable(uint cap) { Record("glEnable", cap); }
         public static void glDisable(uint cap) { Record("glDisable", cap); }
 
-        public static GLUquadric gluNewQuadric() { return new GLUquadric(); }
+        public static GLUquadric gluNewQuadric() { Record("gluNewQuadric"); return new GLUquadric(); }
+        public static void gluDeleteQuadric(GLUquadric q) { Record("gluDeleteQuadric"); }
 
         public static void gluCylinder(GLUquadric q, double sr, double er, double length, int slices, int stacks)
         {

@@ -56,6 +56,15 @@ public class DrawingTests
         Module1.Calls.Clear();
         g.DrawArc(new Point3d(0, 0, 0), 10, 0.08, 0.08 + Math.PI);
         Assert.Equal(181, Vertices().Count);
+
+        Module1.Calls.Clear();
+        g.DrawCylinder(new Point3d(0, 0, 0), new Point3d(10, 0, 0), 1, 1);
+        Assert.Equal(new[] { "gluNewQuadric()", "gluDeleteQuadric()" }, Module1.Calls.Where(c => c.Contains("Quadric")));
+
+        Module1.Calls.Clear();
+        Geometry.SetBlendColor(g, Color.FromArgb(128, 255, 0, 0));
+        Geometry.EndBlendColor(g);
+        Assert.Equal(new[] { "glColor4ub(255,0,0,128)", "glDisable(2929)", "glEnable(3042)", "glDisable(3042)", "glEnable(2929)" }, Module1.Calls);
     }
 
     static Bitmap Page(Action<PrintingGeometry> draw)

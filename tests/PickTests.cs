@@ -51,6 +51,15 @@ public unsafe class PickTests
         var centre = Snap(52, 49, g => g.DrawCircle(new Point3d(50, 50, 0), 20));
         Assert.Equal("圆心", centre.name);
         Near(50, 50, centre);
+        Snap(52, 49, g =>
+        {
+            g.PushMatrix();
+            g.Translated(new Point3d(100, 0, 0));
+            g.DrawCircle(new Point3d(-50, 50, 0), 20);
+            Assert.Equal(100, (g.worldMatrax * new Point3d(0, 0, 0)).X, 6);
+        });
+        var triangle = new PolygonList { new Polygon { new Point2d(0, 0), new Point2d(100, 0), new Point2d(100, 100) } };
+        Near(100, 0, Snap(98, 2, g => g.DrawPolygonList(triangle, 0)));
 
         var cross = Snap(31, 29, g =>
         {

@@ -19,6 +19,9 @@ public class SnowToolTests
         var ps = SnowTool.OffsetPolyline(new[] { new Point2d(0, 0), new Point2d(100, 0), new Point2d(100.5, 0.5), new Point2d(100, 100), new Point2d(100.3, 100.2) }, 10, 0);
         Assert.Equal(new[] { new Point2d(0, 10), new Point2d(90, 10), new Point2d(90, 100) }, ps);
         Assert.Null(SnowTool.OffsetPolyline(new[] { new Point2d(0, 0), new Point2d(0.5, 0.5), new Point2d(0.2, 0) }, 10, 0));
+        var dense = new List<Point2d>();
+        for (int i = 0; i <= 200; i++) dense.Add(new Point2d(i * 0.5, 0));
+        Assert.Equal(new[] { new Point2d(0, 10), new Point2d(99, 10) }, SnowTool.OffsetPolyline(dense, 10, 0));
     }
 
     [Theory]
@@ -84,5 +87,6 @@ public class SnowToolTests
         s.SaveFile(path);
         Assert.Equal(data, File.ReadAllBytes(path));
         File.Delete(path);
+        Assert.Equal("abc", new SnowFile(new byte[] { 97, 98, 99 }).ReadString());
     }
 }

@@ -428,7 +428,7 @@ namespace Snow
                 if (L < r + 10 && L > r - 10)
                 {
                     v = v.Normal() * r;
-                    Point3d pt9 = new Point3d(pt0.X + v.X, pt0.Y + v.Y, 0);
+                    Point3d pt9 = new Point3d(pt0.X + v.X, pt0.Y + v.Y, pt0.Z);
                     catchPoint = new Plot.LatelyPoint(pt9);
                     ok = true;
                     return;
@@ -720,7 +720,7 @@ namespace Snow
                         if (hit)
                         {
                             v = v.Normal() * radius;
-                            Point3d pt9 = new Point3d(center3.X + v.X, center3.Y + v.Y, 0);
+                            Point3d pt9 = new Point3d(center3.X + v.X, center3.Y + v.Y, center3.Z);
                             catchPoint = new LatelyPoint(pt9);
                             ok = true;
                         }

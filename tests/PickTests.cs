@@ -68,8 +68,16 @@ public unsafe class PickTests
         });
         Near(30, 30, Assert.IsType<IntersectionPoint>(cross));
 
-        var edge = Assert.IsType<LatelyPoint>(Snap(71, 50, g => g.DrawCircle(new Point3d(50, 50, 0), 20)));
+        var edge = Assert.IsType<LatelyPoint>(Snap(71, 50, g => g.DrawCircle(new Point3d(50, 50, 5), 20)));
         Near(70, 50, edge);
+        Assert.Equal(5, edge.getPoint().Z, 6);
+        var bulge = Assert.IsType<LatelyPoint>(Snap(86, 64, g =>
+        {
+            g.Translated(new Point3d(0, 0, 5));
+            g.DrawArc(new Point2d(0, 100), new Point2d(100, 100), 1);
+        }));
+        Near(50 + 50 * Math.Sqrt(0.5), 100 - 50 * Math.Sqrt(0.5), bulge);
+        Assert.Equal(5, bulge.getPoint().Z, 6);
     }
 
     [Fact]

@@ -57,7 +57,7 @@ namespace Snow
             int l = 0;
             i = 0;
 
-            char* p = (char*)Module1.bbm(W);
+            char* p = (char*)Module1.NewArray(W);
             char ch;
             while (i < geometry.Text.Length)
             {
@@ -75,7 +75,7 @@ namespace Snow
             // char.
             p[l] = (char)0;
             Text = new string(p);
-            Module1.bbr(p);
+            Module1.DeleteArray(p);
             SelectionLength = Text.Length;
             SelectionStart = 0;
             // The first two MouseMove calls after construction are ignored, so the initial
@@ -109,8 +109,9 @@ namespace Snow
         {
             SelectionLength = 0;
             SelectionStart = GetID(pt);
-            // Module1.ra holds the drag anchor. MouseMove measures the selection from this index.
-            Module1.ra = SelectionStart;
+            // Module1.SelectionAnchor holds the drag anchor. MouseMove measures the selection from
+            // this index.
+            Module1.SelectionAnchor = SelectionStart;
         }
 
         public void MouseMove(Point3d pt)
@@ -123,8 +124,8 @@ namespace Snow
             int a = GetID(pt);
             // The selection runs from the smaller of anchor and current index, so dragging
             // backwards still gives a non-negative length.
-            SelectionStart = Module1.ra < a ? Module1.ra : a;
-            SelectionLength = Module1.abs(Module1.ra - a);
+            SelectionStart = Module1.SelectionAnchor < a ? Module1.SelectionAnchor : a;
+            SelectionLength = Module1.abs(Module1.SelectionAnchor - a);
         }
 
         /// <summary>

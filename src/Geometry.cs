@@ -140,7 +140,7 @@ namespace Snow
             // char pointer; the length passed is the UTF-16 char count, and the buffer is freed
             // right after the call returns.
             char* nTo = (char*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(txt)).ToPointer();
-            Module1.bdp(Module1.sv, nTo, (uint)txt.Length, pt.X, pt.Y, H, A, alignment, Xz);
+            Module1.DrawString(Module1.Font, nTo, (uint)txt.Length, pt.X, pt.Y, H, A, alignment, Xz);
             IntPtr intPtr2 = (IntPtr)((void*)nTo);
             System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr2);
         }
@@ -157,7 +157,7 @@ namespace Snow
             // Same marshalling as DrawString: an unmanaged UTF-16 copy that lives only for the
             // duration of the native call.
             char* nTo = (char*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(txt)).ToPointer();
-            Module1.bdo(Module1.sv, nTo, (uint)txt.Length, pt.X, pt.Y, H, A, alignment, Xz);
+            Module1.DrawMString(Module1.Font, nTo, (uint)txt.Length, pt.X, pt.Y, H, A, alignment, Xz);
             IntPtr intPtr2 = (IntPtr)((void*)nTo);
             System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr2);
         }
@@ -412,7 +412,7 @@ namespace Snow
                 coords[i * 2] = ps[i].X;
                 coords[i * 2 + 1] = ps[i].Y;
             }
-            Module1.bdm((double*)nTo, (uint)ps.Count, close);
+            Module1.DrawPolyline2d((double*)nTo, (uint)ps.Count, close);
             Module1.free((void*)nTo);
         }
 
@@ -431,7 +431,7 @@ namespace Snow
                 coords[i * 3 + 1] = ps[i].Y;
                 coords[i * 3 + 2] = ps[i].Z;
             }
-            Module1.bdn((double*)nTo, (uint)ps.Count, close);
+            Module1.DrawPolyline3d((double*)nTo, (uint)ps.Count, close);
             Module1.free((void*)nTo);
         }
 
@@ -462,7 +462,7 @@ namespace Snow
         public virtual unsafe void FillPolyline(IList<Point3d> ps)
         {
             int vc;
-            var tess = Module1.aly();
+            var tess = Module1.gluNewTess();
             if (tess == null)
             {
                 return;
@@ -498,7 +498,7 @@ namespace Snow
         public virtual unsafe void FillPolyline(IList<Point2d> ps)
         {
             int vc;
-            var tess = Module1.aly();
+            var tess = Module1.gluNewTess();
             if (tess == null)
             {
                 return;
@@ -729,11 +729,11 @@ namespace Snow
                 // scales the displayed number.
                 if (d.Proportion <= 0 || d.Proportion == 1.0)
                 {
-                    txt = Module1.alv(L).ToString();
+                    txt = Module1.Round(L).ToString();
                 }
                 else
                 {
-                    txt = Module1.alv(L * d.Proportion).ToString();
+                    txt = Module1.Round(L * d.Proportion).ToString();
                 }
             }
             //平行
@@ -896,10 +896,10 @@ namespace Snow
                 len = my_temp.Length();
                 if (d.Proportion <= 0 || d.Proportion == 1.0)
                 {
-                    txt = Module1.alv(len).ToString();
+                    txt = Module1.Round(len).ToString();
                 }
                 else
-                    txt = Module1.alv(len * d.Proportion).ToString();
+                    txt = Module1.Round(len * d.Proportion).ToString();
             }
 
             ptxt = (d1 - fh) * 0.5;
@@ -1367,7 +1367,7 @@ namespace Snow
                     Module1.glEnable(3042);
                 }
                 int vc;
-                var tess = Module1.aly();
+                var tess = Module1.gluNewTess();
                 if (tess == null)
                 {
                     return;

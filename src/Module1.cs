@@ -11,7 +11,7 @@ namespace Snow
         /// <summary>
         /// 文字编辑时拖选的锚点
         /// </summary>
-        public static int ra;
+        public static int SelectionAnchor;
 
         public static int abs(int v) { return Math.Abs(v); }
         public static double abs(double v) { return Math.Abs(v); }
@@ -33,12 +33,12 @@ namespace Snow
             Marshal.FreeHGlobal((IntPtr)p);
         }
 
-        public static void* bbm(uint size)
+        public static void* NewArray(uint size)
         {
             return malloc(size);
         }
 
-        public static void bbr(char* p)
+        public static void DeleteArray(char* p)
         {
             free(p);
         }
@@ -46,7 +46,7 @@ namespace Snow
         /// <summary>
         /// 释放 PolyLine2d 块
         /// </summary>
-        public static void aym(CALVITOR.PolyLine2d* p, uint flags)
+        public static void DeletePolyLine(CALVITOR.PolyLine2d* p, uint flags)
         {
             free(p);
         }
@@ -54,7 +54,7 @@ namespace Snow
         /// <summary>
         /// 以线环（闭合）或线带绘制打包的二维点
         /// </summary>
-        public static void bdm(double* ps, uint count, bool close)
+        public static void DrawPolyline2d(double* ps, uint count, bool close)
         {
             glBegin(close ? 2u : 3u);
             for (uint i = 0; i < count; i++)
@@ -65,7 +65,7 @@ namespace Snow
         /// <summary>
         /// 以线环（闭合）或线带绘制打包的三维点
         /// </summary>
-        public static void bdn(double* ps, uint count, bool close)
+        public static void DrawPolyline3d(double* ps, uint count, bool close)
         {
             glBegin(close ? 2u : 3u);
             for (uint i = 0; i < count; i++)
@@ -76,7 +76,7 @@ namespace Snow
         /// <summary>
         /// 标注长度取整，半数远离零：99.5 显示为 100
         /// </summary>
-        public static double alv(double v)
+        public static double Round(double v)
         {
             return Math.Round(v, MidpointRounding.AwayFromZero);
         }
@@ -86,7 +86,7 @@ namespace Snow
 namespace CALVITOR
 {
     /// <summary>
-    /// 非托管多段线块，由 Module1.aym 释放
+    /// 非托管多段线块，由 Module1.DeletePolyLine 释放
     /// </summary>
     public struct PolyLine2d
     {

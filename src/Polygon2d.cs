@@ -14,7 +14,7 @@ namespace Snow
 				CALVITOR.PolyLine2d *polyLine = PL;
 				if (polyLine != null)
 				{
-					Module1.aym(polyLine, 1u);
+					Module1.DeletePolyLine(polyLine, 1u);
 				}
 				// Cleared so a second Dispose call finds null and releases nothing twice.
 				PL = null;

@@ -1,6 +1,7 @@
-// Stand-in for the system's OpenGL and GLU libraries and for the native text renderer (bdp, bdo
-// and their font handle sv). Nothing is rendered: each call is kept as one readable entry with
-// its arguments (invariant culture) in Module1.Calls, which callers can read and clear.
+// Stand-in for the system's OpenGL and GLU libraries and for the native text renderer
+// (DrawString, DrawMString and their font handle Font). Nothing is rendered: each call is kept as
+// one readable entry with its arguments (invariant culture) in Module1.Calls, which callers can
+// read and clear.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,7 +31,7 @@ namespace Snow
         /// <summary>
         /// The text renderer's font handle.
         /// </summary>
-        public static readonly IntPtr sv = IntPtr.Zero;
+        public static readonly IntPtr Font = IntPtr.Zero;
 
         static void Record(string name, params object[] args)
         {
@@ -59,7 +60,7 @@ namespace Snow
             Record("gluCylinder", sr, er, length, slices, stacks);
         }
 
-        public static GLUtesselator aly() { return new GLUtesselator(); }
+        public static GLUtesselator gluNewTess() { return new GLUtesselator(); }
         public static void gluTessBeginPolygon(GLUtesselator tess, object data) { tess.Vertices.Clear(); }
         public static void gluTessBeginContour(GLUtesselator tess) { }
 
@@ -72,14 +73,14 @@ namespace Snow
         public static void gluTessEndPolygon(GLUtesselator tess) { Calls.Add("gluTessPolygon(" + string.Join(";", tess.Vertices) + ")"); }
         public static void gluDeleteTess(GLUtesselator tess) { }
 
-        public static void bdp(IntPtr font, char* txt, uint len, double x, double y, double H, double A, int alignment, double Xz)
+        public static void DrawString(IntPtr font, char* txt, uint len, double x, double y, double H, double A, int alignment, double Xz)
         {
-            Record("bdp", new string(txt, 0, (int)len), x, y, H, A, alignment, Xz);
+            Record("DrawString", new string(txt, 0, (int)len), x, y, H, A, alignment, Xz);
         }
 
-        public static void bdo(IntPtr font, char* txt, uint len, double x, double y, double H, double A, int alignment, double Xz)
+        public static void DrawMString(IntPtr font, char* txt, uint len, double x, double y, double H, double A, int alignment, double Xz)
         {
-            Record("bdo", new string(txt, 0, (int)len), x, y, H, A, alignment, Xz);
+            Record("DrawMString", new string(txt, 0, (int)len), x, y, H, A, alignment, Xz);
         }
     }
 }

@@ -37,7 +37,7 @@ public class DrawingTests
         var sp = new Point2d(0, 0);
         var v = new Vector2d(100, 0);
         Geometry.DrawAlignedDim(g, ref sp, ref v, null, null, 10);
-        Assert.Contains(Module1.Calls, c => c.StartsWith("bdp(100,"));
+        Assert.Contains(Module1.Calls, c => c.StartsWith("DrawString(100,"));
 
         Module1.Calls.Clear();
         g.DrawPolyline(new[] { new PolyPoint { X = 0, Y = 0, C = 1 }, new PolyPoint { X = 100, Y = 0 } }, 0, false);

@@ -5,7 +5,7 @@ namespace Snow
         /// <summary>
         /// 释放解析器块并清空指针，再次 Dispose 不会重复释放
         /// </summary>
-        void bhu()
+        void ReleaseParser()
         {
             if (pParser != null)
             {

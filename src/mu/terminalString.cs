@@ -67,7 +67,7 @@ namespace Snow
         {
             if (disposing)
             {
-                this.bhu();
+                this.ReleaseParser();
                return;
             }
         }

@@ -77,5 +77,16 @@ namespace Snow
             System.GC.SuppressFinalize(this);
         }
 
+        /// <summary>
+        /// 释放解析器块并清空指针，再次 Dispose 不会重复释放
+        /// </summary>
+        void ReleaseParser()
+        {
+            if (pParser != null)
+            {
+                Module1.free(pParser);
+                pParser = null;
+            }
+        }
     }
 }

@@ -19,8 +19,7 @@ namespace Snow
 
         public Point3d StartPoint()
         {
-            Point3d r = this.Start;
-            return r;
+            return this.Start;
         }
         public void StartPoint(Point3d sp)
         {
@@ -28,8 +27,7 @@ namespace Snow
         }
         public Point3d EndPoint()
         {
-            Point3d r = this.End;
-            return r;
+            return this.End;
         }
         public void EndPoint(Point3d sp)
         {
@@ -82,8 +80,7 @@ namespace Snow
         {
             get
             {
-                double r = this.Start.X;
-                return r;
+                return this.Start.X;
             }
             set
             {
@@ -97,8 +94,7 @@ namespace Snow
         {
             get
             {
-                double r = this.Start.Y;
-                return r;
+                return this.Start.Y;
             }
             set
             {
@@ -110,8 +106,7 @@ namespace Snow
         {
             get
             {
-                double r = this.End.X;
-                return r;
+                return this.End.X;
             }
             set
             {
@@ -123,8 +118,7 @@ namespace Snow
         {
             get
             {
-                double r = this.End.Y;
-                return r;
+                return this.End.Y;
             }
             set
             {

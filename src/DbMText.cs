@@ -72,8 +72,7 @@ namespace Snow
         public override bool ReceiveInput(string txt, object data)
         {
             this.text = txt;
-            bool result = true;
-            return result;
+            return true;
         }
         public override void Transform(Matrax3d m)
         {
@@ -85,8 +84,7 @@ namespace Snow
         public override bool isMorbid()
         {
 
-            bool result = System.String.IsNullOrWhiteSpace(this.text);
-            return result;
+            return System.String.IsNullOrWhiteSpace(this.text);
         }
         public void GetText(string txt)
         {
@@ -95,8 +93,7 @@ namespace Snow
         }
         public string GetText()
         {
-            string result = this.text;
-            return result;
+            return this.text;
         }
         /// <summary>
         /// Draws into an ExplodeGeometry and takes whatever entities it emits. It returns false for

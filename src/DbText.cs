@@ -79,8 +79,7 @@ namespace Snow
         public override bool ReceiveInput(string txt, object data)
         {
             this.text = txt;
-            bool result = true;
-            return result;
+            return true;
         }
 
         public override void Transform(Matrax3d m)
@@ -98,8 +97,7 @@ namespace Snow
         public override bool isMorbid()
         {
             
-            bool result = System.String.IsNullOrWhiteSpace(this.text);
-            return result;
+            return System.String.IsNullOrWhiteSpace(this.text);
         }
         /// <summary>
         /// Despite its name, this sets the text and then notifies the document.
@@ -111,14 +109,13 @@ namespace Snow
         }
       public  string GetText()
         {
-            string result =this.text;
-            return result;
+            return this.text;
         }
         #region 公共属性
         [Browsable(false)]
         public Point3d Point
         {
-            get { Point3d r = this.Pt; return r; }
+            get { return this.Pt; }
             set { this.Pt = value; }
         }
         [DisplayName("X"), CategoryAttribute("单行文字")]
@@ -126,8 +123,7 @@ namespace Snow
         {
             get
             {
-                double r = this.Pt.X;
-                return r;
+                return this.Pt.X;
             }
             set
             {
@@ -139,8 +135,7 @@ namespace Snow
         {
             get
             {
-                double r = this.Pt.Y;
-                return r;
+                return this.Pt.Y;
             }
             set
             {
@@ -150,7 +145,7 @@ namespace Snow
         [DisplayName("内容"), CategoryAttribute("单行文字")]
         public string Text
         {
-            get { string r = this.text; return r; }
+            get { return this.text; }
             set { 
                 // Blank input is ignored, so the grid cannot empty the text.
                 if (String.IsNullOrWhiteSpace(value))
@@ -165,8 +160,7 @@ namespace Snow
         {
             get
             {
-                double r = this.height;
-                return r;
+                return this.height;
             }
             set
             {
@@ -183,8 +177,7 @@ namespace Snow
         {
             get
             {
-                double r = this.oblique;
-                return r;
+                return this.oblique;
             }
             set
             {
@@ -198,8 +191,7 @@ namespace Snow
             {
                 // Shown in whole degrees, rounded to the nearest; for example 0.5 rad is 28.6°,
                 // shown as 29. Writing the value back loses the fraction.
-                int r = (int)Math.Round(this.oblique / Math.PI * 180);
-                return r;
+                return (int)Math.Round(this.oblique / Math.PI * 180);
             }
             set
             {
@@ -211,8 +203,7 @@ namespace Snow
         {
             get
             {
-                double r = this.xscale;
-                return r;
+                return this.xscale;
             }
             set
             {
@@ -230,8 +221,7 @@ namespace Snow
         {
             get
             {
-                int r = this.alignment;
-                return r;
+                return this.alignment;
             }
             set
             {

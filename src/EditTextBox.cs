@@ -52,7 +52,7 @@ namespace Snow
             int w = geometry.Text.Length + 1;
             // The buffer holds one UTF-16 char per source char plus the terminator, at two bytes
             // each. Example: 10 chars give 22 bytes.
-            uint W = (uint)((w > 0x7fffffff) ? 0xffffffff : (uint)(w * 2));
+            uint W = (uint)(w * 2);
             int i;
             int l = 0;
             i = 0;

@@ -30,8 +30,7 @@ namespace Snow
     {
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
         {
-            bool result = true;
-            return result;
+            return true;
         }
         /// <summary>
         /// The document is reached by reflection through a public GetListAll(List&lt;string&gt;).
@@ -65,16 +64,14 @@ namespace Snow
             e = (Entity)context.Instance;
             dics = new System.Collections.Generic.List<string>();
             this.GetListAll(e, dics);
-            System.ComponentModel.TypeConverter.StandardValuesCollection result = new System.ComponentModel.TypeConverter.StandardValuesCollection(dics.ToArray());
-            return result;
+            return new System.ComponentModel.TypeConverter.StandardValuesCollection(dics.ToArray());
         }
         /// <summary>
         /// Exclusive: only listed values can be picked, with no free typing.
         /// </summary>
         public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
         {
-            bool result = true;
-            return result;
+            return true;
         }
     }
     public class Entity
@@ -105,8 +102,7 @@ namespace Snow
         public  object Doc()
         {
 
-            object result = this.doc;
-            return result;
+            return this.doc;
 
         }
         public Entity()
@@ -207,13 +203,11 @@ namespace Snow
         }
         public virtual bool ReceiveInput(string txt,object data)
         {
-            bool result = false;
-          return result;
+            return false;
         }
         public virtual bool DoubleClickEdit()
         {
-            bool result = false;
-            return result;
+            return false;
         }
         public virtual void Transform(Matrax3d m)
         {
@@ -221,13 +215,11 @@ namespace Snow
         }
         public virtual bool Explode(List<Entity> es)
         {
-            bool result = false;
-            return result;
+            return false;
         }
         public virtual bool isMorbid()
         {
-           bool result =  false;
-            return result;
+            return false;
         }
         #endregion
         /// <summary>
@@ -247,8 +239,7 @@ namespace Snow
             ety.ReadFiele(ss);
             ety.isSelected = false;
             ss.Close(); if (ss is IDisposable) { ((IDisposable)ss).Dispose(); }
-            Entity result = ety;
-            return result;
+            return ety;
         }
         #region umg公共属性
         [CategoryAttribute("图形"), DisplayName("颜色"),EntityAttribute(Matching = true)]
@@ -256,8 +247,7 @@ namespace Snow
         {
             get
             {
-                Color r = this.color;
-                return r;
+                return this.color;
             }
             set { this.color = value; }
         }
@@ -267,8 +257,7 @@ namespace Snow
         {
             get
             {
-                string r = this.Layer;
-                return r;
+                return this.Layer;
             }
             set
             {
@@ -291,14 +280,12 @@ namespace Snow
         /// </summary>
         public object LateGet(string memberName)
         {
-            object o= NewLateBinding.LateGet(this, null, memberName, null, null, null, null);
-            return o;
+            return NewLateBinding.LateGet(this, null, memberName, null, null, null, null);
         }
         public object LateGet(string memberName, object[] arguments)
         {
 
-            object o=NewLateBinding.LateGet(this, null, memberName, arguments, null, null, null);
-            return o;
+            return NewLateBinding.LateGet(this, null, memberName, arguments, null, null, null);
         }
         public void LateSet(string memberName, object val)
         {

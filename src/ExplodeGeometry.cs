@@ -22,8 +22,7 @@ namespace Snow
 
 		public override int Reason()
 		{
-			int reason = 65536 >> 9;
-			return reason;
+			return 65536 >> 9;
 		}
 
 		public ExplodeGeometry(Dictionary<string, DimType> dims)
@@ -42,7 +41,7 @@ namespace Snow
 		public override void SetMode(int v)
 		{
 			int n = ((v >> 1) & 1);
-			isPrinting = (n == 0) ? true : false;
+			isPrinting = n == 0;
 		}
 
 		public override void SetColor(Color c)

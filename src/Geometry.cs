@@ -57,21 +57,19 @@ namespace Snow
 
         public virtual int Reason()
         {
-            var R = 1;
-            return R;
+            return 1;
         }
 
 
         public virtual void SetMode(int v)
         {
             // Bit 0 of the mode turns filled drawing on.
-            this.isseleFill = ((v & 1) == 1) ? true : false;
+            this.isseleFill = (v & 1) == 1;
         }
 
         public System.Drawing.Color GetColor()
         {
-            var color = System.Drawing.Color.FromArgb(LastColor_R, LastColor_G, LastColor_B);
-            return color;
+            return System.Drawing.Color.FromArgb(LastColor_R, LastColor_G, LastColor_B);
         }
 
         public virtual void PushMatrix()
@@ -141,8 +139,7 @@ namespace Snow
             // right after the call returns.
             char* nTo = (char*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(txt)).ToPointer();
             Module1.DrawString(Module1.Font, nTo, (uint)txt.Length, pt.X, pt.Y, H, A, alignment, Xz);
-            IntPtr intPtr2 = (IntPtr)((void*)nTo);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr2);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)nTo);
         }
 
         /// <summary>
@@ -158,8 +155,7 @@ namespace Snow
             // duration of the native call.
             char* nTo = (char*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(txt)).ToPointer();
             Module1.DrawMString(Module1.Font, nTo, (uint)txt.Length, pt.X, pt.Y, H, A, alignment, Xz);
-            IntPtr intPtr2 = (IntPtr)((void*)nTo);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr2);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)nTo);
         }
 
         public virtual void DrawPolyline(IList<PolyPoint> ps, double wide, bool close)
@@ -478,16 +474,16 @@ namespace Snow
             for (int i = 0; i < (ps.Count); i++)
             {
                 p[vc] = ps[i].X;
-                vc = (vc + 1);
+                vc++;
 
                 p[vc] = ps[i].Y;
-                vc = (vc + 1);
+                vc++;
 
                 p[vc] = ps[i].Z;
-                vc = (vc + 1);
+                vc++;
                 // Each vertex passes a pointer to its own three doubles as both the coordinates
                 // and the callback data.
-                Module1.gluTessVertex(tess, (double*)(p + (vc - 3)), p + (vc - 3));
+                Module1.gluTessVertex(tess, p + (vc - 3), p + (vc - 3));
             }
             Module1.gluTessEndContour(tess);
             Module1.gluTessEndPolygon(tess);
@@ -511,15 +507,15 @@ namespace Snow
             for (int i = 0; i < (ps.Count); i++)
             {
                 p[vc] = ps[i].X;
-                vc = (vc + 1);
+                vc++;
 
                 p[vc] = ps[i].Y;
-                vc = (vc + 1);
+                vc++;
 
                 // 2D points are tessellated in the z = 0 plane.
                 p[vc] = 0;
-                vc = (vc + 1);
-                Module1.gluTessVertex(tess, (double*)(p + (vc - 3)), p + (vc - 3));
+                vc++;
+                Module1.gluTessVertex(tess, p + (vc - 3), p + (vc - 3));
             }
             Module1.gluTessEndContour(tess);
             Module1.gluTessEndPolygon(tess);
@@ -1380,14 +1376,14 @@ namespace Snow
                 for (int i = 0; i < (ps.Count); i++)
                 {
                     p[vc] = ps[i].X;
-                    vc = (vc + 1);
+                    vc++;
 
                     p[vc] = ps[i].Y;
-                    vc = (vc + 1);
+                    vc++;
 
                     p[vc] = ps[i].Z;
-                    vc = (vc + 1);
-                    Module1.gluTessVertex(tess, (double*)(p + (vc - 3)), p + (vc - 3));
+                    vc++;
+                    Module1.gluTessVertex(tess, p + (vc - 3), p + (vc - 3));
                 }
 
                 Module1.gluTessEndContour(tess);

@@ -17,8 +17,7 @@ namespace Snow
 
 		public override int Reason()
 		{
-			int num = 32;
-			return num;
+			return 32;
 		}
 
 		public GeometryName(Dictionary<string, DimType> d, Matrax3d pm, Matrax3d mm, int w, int h, [MarshalAs(UnmanagedType.U1)] bool isL, Point spt, Point ept) : base(d, pm, mm, w, h, isL, spt, ept)
@@ -44,7 +43,6 @@ namespace Snow
 		/// </summary>
 		public void SetData()
 		{
-			byte num;
 			if (base.Val[1] > 0 || base.Val[2] > 0)
 			{
 				if (this.Data != null)
@@ -53,10 +51,9 @@ namespace Snow
 					this.Data = null;
 				}
 			}
-			num = 0;
-			base.Val[2] = num;
-			base.Val[1] = num;
-			base.Val[0] = num;
+			base.Val[2] = 0;
+			base.Val[1] = 0;
+			base.Val[0] = 0;
 		}
 
 		public override void DrawLine(Point2d sp, Point2d ep, double startW, double endW)

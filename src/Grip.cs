@@ -62,8 +62,7 @@ namespace Snow
         }
         public virtual bool MouseDown(System.Drawing.Point mpt, System.Drawing.Point gpt)
         {
-            bool f = false;
-            return f;
+            return false;
         }
         public virtual void MouseMove(System.Drawing.Point mpt, System.Drawing.Point gpt)
         {
@@ -74,8 +73,7 @@ namespace Snow
         /// </summary>
         public virtual bool Pick(System.Drawing.Point mpt, System.Drawing.Point gpt)
         {
-            int r = (Module1.abs(mpt.X - gpt.X) < 8 && Module1.abs(mpt.Y - gpt.Y) < 8 ? 1 : 0);
-            return r != 0;
+            return Module1.abs(mpt.X - gpt.X) < 8 && Module1.abs(mpt.Y - gpt.Y) < 8;
         }
     }
 }

@@ -23,8 +23,7 @@ namespace Snow
         protected Stack<Matrax3d> worldMatraxS;
         protected Point2d ToWorldPoint(Point2d pt)
         {
-            Point2d result =  worldMatrax * pt;
-            return result;
+            return worldMatrax * pt;
         }
         protected Point2d ToWorldPoint(Point3d pt)
         {
@@ -54,8 +53,7 @@ namespace Snow
         }
         public override int Reason()
         {
-            int r = 0x00000100;
-            return r;
+            return 0x00000100;
         }
         /// <summary>
         /// Starts from Matrax3d.Matrax with an empty stack; the line is taken as given and is not

@@ -56,8 +56,7 @@ namespace Snow
 
         public override int Reason()
         {
-            int reason = 65536 >> 10;
-            return reason;
+            return 65536 >> 10;
         }
 
         /// <summary>
@@ -88,7 +87,7 @@ namespace Snow
         public override void SetMode(int v)
         {
             int n = ((v >> 1) & 1);
-            isPrinting = (n == 0) ? true : false;
+            isPrinting = n == 0;
         }
 
         public override void SetColor(Color c)

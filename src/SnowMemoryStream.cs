@@ -45,22 +45,19 @@ namespace Snow
         {
             get
             {
-                int x = this._length;
-                return x;
+                return this._length;
             }
         }
         public int Position
         {
             get
             {
-                int x = this._position;
-                return x;
+                return this._position;
             }
             set
             {
-                if (value < 0 || value > 2147483647) return;
-                this._position = (int)value;
-                return;
+                if (value < 0) return;
+                this._position = value;
             }
         }
         /// <summary>
@@ -83,8 +80,7 @@ namespace Snow
         {
             get
             {
-                int x = this._capacity;
-                return x;
+                return this._capacity;
             }
             // A capacity below Length is ignored, so resizing never truncates written data.
             set
@@ -145,10 +141,9 @@ namespace Snow
             }
             if (x > this._length)
             {
-                bool flag = this._position > this._length;
-                if (x > this._capacity && this.EnsureCapacity(x))
+                if (x > this._capacity)
                 {
-                    flag = false;
+                    this.EnsureCapacity(x);
                 }
                 this._length = x;
             }
@@ -198,7 +193,7 @@ namespace Snow
             if (_position >= _length) return -1;
             r = this._position;
             this._position = r + 1;
-            return (int)(this._buffer[r]);
+            return this._buffer[r];
         }
         public void WriteByte(byte value)
         {
@@ -206,12 +201,11 @@ namespace Snow
             if (_position >= _length)
             {
                 x = this._position + 1;
-                bool flag = this._position > this._length;
                 // This uses >= where Write uses >. The stricter check keeps the byte index at x-1
                 // below capacity.
-                if (x >= this._capacity && this.EnsureCapacity(x))
+                if (x >= this._capacity)
                 {
-                    flag = false;
+                    this.EnsureCapacity(x);
                 }
                 this._length = x;
             }
@@ -225,33 +219,28 @@ namespace Snow
         /// </summary>
         public byte[] GetBuffer()
         {
-            byte[] result = null;
-            result = new byte[this._length];
+            byte[] result = new byte[this._length];
             Buffer.BlockCopy(this._buffer, 0, result, 0, this._length);
             return result;
         }
 
         public byte[] ToArray()
         {
-            byte[] buffer = null;
-            buffer = new byte[this._length];
+            byte[] buffer = new byte[this._length];
             Buffer.BlockCopy(this._buffer, 0, buffer, 0, this._length);
             return buffer;
         }
 
         public string DataString()
         {
-            string r;
             if (this._length == 0)
                 return "";
-            r = Convert.ToBase64String(this._buffer, 0, this._length);
-            return r;
+            return Convert.ToBase64String(this._buffer, 0, this._length);
         }
         public string DataString2()
         {
             int i;
             System.Text.StringBuilder sb = null;
-            string r;
             if (this._length == 0)
                 return "";
             sb = new System.Text.StringBuilder(this._length);
@@ -263,8 +252,7 @@ namespace Snow
                 sb.Append((char)(this._buffer[i] + 21000));
                 i++;
             }
-            r = sb.ToString();
-            return r;
+            return sb.ToString();
         }
 
         public void WriteTo(System.IO.FileStream stream)
@@ -287,9 +275,8 @@ namespace Snow
 
         public void SaveFile(string path)
         {
-            FileStream stream = null;
             // FileMode.Create overwrites any existing file.
-            stream = new FileStream(path, FileMode.Create);
+            FileStream stream = new FileStream(path, FileMode.Create);
             try
             {
                 stream.Write(this._buffer, 0, this._length);

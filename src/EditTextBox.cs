@@ -13,7 +13,7 @@ namespace Snow
         Point3d PT;
         double Box_W, Box_H;
         int SelectionLength, SelectionStart;
-        int Big;
+        int MovesToSkip;
         public Entity entity;
         public string Text;
         /// <summary>
@@ -80,7 +80,7 @@ namespace Snow
             SelectionStart = 0;
             // The first two MouseMove calls after construction are ignored, so the initial
             // select-all survives the mouse events that opened the editor.
-            Big = 2;
+            MovesToSkip = 2;
         }
         /// <summary>
         /// Moves the point into the text's local frame, relative to its insertion point and undoing
@@ -116,9 +116,9 @@ namespace Snow
 
         public void MouseMove(Point3d pt)
         {
-            if (Big > 0)
+            if (MovesToSkip > 0)
             {
-                Big--;
+                MovesToSkip--;
                 return;
             }
             int a = GetID(pt);

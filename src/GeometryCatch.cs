@@ -15,7 +15,7 @@ namespace Snow
         System.Drawing.Point PT;
         Point3d mousePt;
         CatchPoint catchPoint;
-        CatchPoint fistPoint;
+        CatchPoint firstPoint;
 
         public GeometryCatch(CoordinateSystem Ccs)
             : base(Ccs)
@@ -128,7 +128,7 @@ namespace Snow
         }
         /// <summary>
         /// Fallback order when no direct hit was stored: the intersection of the first two recorded
-        /// segments, then the foot of a perpendicular from fistPoint, then the nearest point on any
+        /// segments, then the foot of a perpendicular from firstPoint, then the nearest point on any
         /// recorded segment; null when nothing is near.
         /// </summary>
         public CatchPoint getCatchPoint()
@@ -157,11 +157,11 @@ namespace Snow
                 }
             }
 
-            if (fistPoint != null)
+            if (firstPoint != null)
             {
                 foreach (var L in LS)
                 {
-                    Point3d p = fistPoint.getPoint();
+                    Point3d p = firstPoint.getPoint();
                     Point3d pt = L.LatelyPoint(p);
                     var aPt = FormPoint(pt);
 

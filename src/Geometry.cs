@@ -401,15 +401,15 @@ namespace Snow
             }
             // Each point takes 16 bytes, two packed doubles X,Y, in the layout the native call
             // reads.
-            Point2dBuffer* nTo = (Point2dBuffer*)Module1.malloc((uint)((ps.Count) * 16));
+            Point2dBuffer* nTo = (Point2dBuffer*)Module1.malloc((uint)(ps.Count * 16));
             double* coords = (double*)nTo;
-            for (int i = 0; i < (ps.Count); i++)
+            for (int i = 0; i < ps.Count; i++)
             {
                 coords[i * 2] = ps[i].X;
                 coords[i * 2 + 1] = ps[i].Y;
             }
             Module1.DrawPolyline2d((double*)nTo, (uint)ps.Count, close);
-            Module1.free((void*)nTo);
+            Module1.free(nTo);
         }
 
         public virtual unsafe void DrawPolyline(IList<Point3d> ps, bool close)
@@ -419,16 +419,16 @@ namespace Snow
                 return;
             }
             // Each point takes 24 bytes, three packed doubles X,Y,Z.
-            Point3dBuffer* nTo = (Point3dBuffer*)Module1.malloc((uint)((ps.Count) * 24));
+            Point3dBuffer* nTo = (Point3dBuffer*)Module1.malloc((uint)(ps.Count * 24));
             double* coords = (double*)nTo;
-            for (int i = 0; i < (ps.Count); i++)
+            for (int i = 0; i < ps.Count; i++)
             {
                 coords[i * 3] = ps[i].X;
                 coords[i * 3 + 1] = ps[i].Y;
                 coords[i * 3 + 2] = ps[i].Z;
             }
             Module1.DrawPolyline3d((double*)nTo, (uint)ps.Count, close);
-            Module1.free((void*)nTo);
+            Module1.free(nTo);
         }
 
 
@@ -470,8 +470,8 @@ namespace Snow
             Module1.gluTessBeginPolygon(tess, null);
             Module1.gluTessBeginContour(tess);
             vc = 0;
-            double* p = (double*)Module1.malloc((uint)((ps.Count) * 24));
-            for (int i = 0; i < (ps.Count); i++)
+            double* p = (double*)Module1.malloc((uint)(ps.Count * 24));
+            for (int i = 0; i < ps.Count; i++)
             {
                 p[vc] = ps[i].X;
                 vc++;
@@ -504,7 +504,7 @@ namespace Snow
             Module1.gluTessBeginContour(tess);
             vc = 0;
             double* p = (double*)Module1.malloc((uint)ps.Count * 3 * 8);
-            for (int i = 0; i < (ps.Count); i++)
+            for (int i = 0; i < ps.Count; i++)
             {
                 p[vc] = ps[i].X;
                 vc++;
@@ -1373,7 +1373,7 @@ namespace Snow
                 Module1.gluTessBeginContour(tess);
                 vc = 0;
                 double* p = (double*)Module1.malloc((uint)(ps.Count) * 24);
-                for (int i = 0; i < (ps.Count); i++)
+                for (int i = 0; i < ps.Count; i++)
                 {
                     p[vc] = ps[i].X;
                     vc++;
